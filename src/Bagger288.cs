@@ -1,4 +1,5 @@
 using Mafi;
+using Mafi.Core.Products;
 using System;
 
 namespace Bagger288Mod
@@ -68,4 +69,93 @@ namespace Bagger288Mod
         }
     }
 
+    public enum Bagger288Phase
+    {
+        NotReady,
+        Digging,
+        Finished,
+    }
+
+    public class Bagger288(Bagger288Proto proto, Vector2i startTile, TerrainManager terrain)
+    {
+        private readonly Dictionary<ProductProto, ProductBuffer> m_buffers = new();
+        private readonly List<ProductProto>[] m_portProducts = proto.OutputPortNames.Select(_ => new List<ProductProto>()).ToArray();
+        private bool m_boundsReady;
+        private float m_digRadiusMin, m_digRadiusMax;
+        private int m_yMin, m_yMax, m_halfWidth;
+
+        public int TraveledForwardTiles { get; private set; }
+        public int MaxAdvanceForwardTiles { get; set; } = 10;
+        public bool ReverseAfterMaxAdvance { get; set; }
+        public bool IsReversing { get; set; }
+        public Bagger288Phase Phase { get; set; }
+        public IEnumerable<IProductBuffer> OutputBuffers => m_buffers.Values;
+        public int OutputPortsCount => m_portProducts.Length;
+        public string OutputPortNames => proto.OutputPortNames;
+        public ProductProto[] AllSupportedProducts => proto.MinedProducts;
+
+        public List<ProductProto> GetPortProducts(int port) => m_portProducts[port];
+        public void AddProductPortIndex(ProductProto product, int port) => m_portProducts[port].Add(product);
+        public void RemoveProductPortIndex(ProductProto product, int port) => m_portProducts[port].Remove(product);
+        public bool IsPortSetForProduct(ProductProto product) => m_portProducts.Any(products => products.Contains(product));
+
+        public void SimUpdate()
+        {
+            if (Phase == Bagger288Phase.NotReady)
+            {
+                Bagger288PlannerUtils.EnsureScanBounds(proto, ref m_boundsReady, ref m_digRadiusMin, ref m_digRadiusMax, ref m_yMin, ref m_yMax, ref m_halfWidth);
+                Phase = Bagger288Phase.Digging;
+            }
+
+            if (Phase == Bagger288Phase.Finished || (!IsReversing && digOrWait()))
+            {
+                return;
+            }
+
+            if (!IsReversing && TraveledForwardTiles < MaxAdvanceForwardTiles)
+            {
+                TraveledForwardTiles++;
+            }
+            else if (IsReversing = (IsReversing || ReverseAfterMaxAdvance) && TraveledForwardTiles > 0)
+            {
+                TraveledForwardTiles--;
+            }
+            else
+            {
+                Phase = Bagger288Phase.Finished;
+            }
+        }
+
+        private bool digOrWait()
+        {
+            bool productLeft = false;
+            for (int y = m_yMin; y <= m_yMax; y++)
+            {
+                for (int x = -m_halfWidth; x <= m_halfWidth; x++)
+                {
+                    RelTile2f delta = new RelTile2f(x, y) - Bagger288Kinematics.TowerLocalXy;
+                    float dist = MathF.Sqrt(delta.X * delta.X + delta.Y * delta.Y);
+                    Vector2i tile = startTile + new Vector2i(x, y + TraveledForwardTiles);
+                    ProductProto product = terrain.GetProductAt(tile);
+                    if (dist < m_digRadiusMin || dist > m_digRadiusMax || !proto.MinedProducts.Contains(product))
+                    {
+                        continue;
+                    }
+
+                    productLeft = true;
+                    ProductBuffer buffer = m_buffers.GetValueOrDefault(product) ?? (m_buffers[product] = new(proto.BufferCapacity, product));
+                    if (buffer.Quantity >= buffer.Capacity)
+                    {
+                        continue;
+                    }
+
+                    terrain.MineUnit(tile);
+                    buffer.StoreAsMuchAs(new(1));
+                    return true;
+                }
+            }
+
+            return productLeft;
+        }
+    }
 }
