@@ -115,8 +115,11 @@ namespace Bagger288Mod
             if (!IsReversing && TraveledForwardTiles < MaxAdvanceForwardTiles)
             {
                 TraveledForwardTiles++;
+                return;
             }
-            else if (IsReversing = (IsReversing || ReverseAfterMaxAdvance) && TraveledForwardTiles > 0)
+
+            IsReversing = (IsReversing || ReverseAfterMaxAdvance) && TraveledForwardTiles > 0;
+            if (IsReversing)
             {
                 TraveledForwardTiles--;
             }

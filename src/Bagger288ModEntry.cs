@@ -2,7 +2,7 @@ using Mafi.Core.Mods;
 
 namespace Bagger288Mod;
 
-public sealed class Bagger288ModEntry : IMod
+public class Bagger288ModEntry : IMod
 {
     public void RegisterPrototypes(ProtoRegistrator registrator)
     {

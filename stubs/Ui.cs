@@ -12,7 +12,7 @@ namespace UnityEngine
 
 namespace Mafi.Core.Syncers
 {
-    public sealed class Observer(UiComponent owner, Func<object>[] values)
+    public class Observer(UiComponent owner, Func<object>[] values)
     {
         public Observer Observe<T>(Func<T> value) => new(owner, [.. values, () => value()]);
 
