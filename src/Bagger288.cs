@@ -29,7 +29,7 @@ namespace Bagger288Mod
                 AngleDegrees1f.Zero,
                 pitch).Xy;
             RelTile2f delta = bucket0 - towerXy;
-            float dist = (float)Math.Sqrt((double)(delta.X.ToFloat() * delta.X.ToFloat() + delta.Y.ToFloat() * delta.Y.ToFloat()));
+            float dist = (float)Math.Sqrt(delta.X.ToFloat() * delta.X.ToFloat() + delta.Y.ToFloat() * delta.Y.ToFloat());
             digRadiusMin = Math.Max(0f, dist - proto.DigBackTiles);
             digRadiusMax = dist + proto.DigForwardTiles;
 

@@ -279,8 +279,8 @@ public sealed class Bagger288Inspector : Mafi.Unity.Ui.Library.Inspectors.BaseIn
                 .TextCenterMiddle());
 
             var multipleProductsPickerUi = AddAndReturn(new MultipleProductsPickerUi(
-                () => m_entity == null ? Enumerable.Empty<ProductProto>() : (IEnumerable<ProductProto>)m_entity.AllSupportedProducts,
-                () => m_entity == null ? Enumerable.Empty<ProductProto>() : (IEnumerable<ProductProto>)m_entity.GetPortProducts(m_portIndex),
+                () => m_entity == null ? Enumerable.Empty<ProductProto>() : m_entity.AllSupportedProducts,
+                () => m_entity == null ? Enumerable.Empty<ProductProto>() : m_entity.GetPortProducts(m_portIndex),
                 p =>
                 {
                     m_entity?.AddProductPortIndex(p, m_portIndex);
