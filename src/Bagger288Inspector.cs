@@ -134,9 +134,8 @@ public sealed class Bagger288Inspector : Mafi.Unity.Ui.Library.Inspectors.BaseIn
 
                 for (int i = 0; i < portsCount; i++)
                 {
-                    int portIndex = i;
-                    char portId = entity.OutputPortNames[portIndex];
-                    portsRow.AddCached(() => new SinglePortMap()).Value(entity, portIndex, portId);
+                    char portId = entity.OutputPortNames[i];
+                    portsRow.AddCached(() => new SinglePortMap()).Value(entity, i, portId);
                 }
             });
     }
@@ -251,7 +250,7 @@ public sealed class Bagger288Inspector : Mafi.Unity.Ui.Library.Inspectors.BaseIn
                 });
         }
 
-        public Bagger288Inspector.BufferRow Value(IProductBuffer buffer, Bagger288 entity)
+        public BufferRow Value(IProductBuffer buffer, Bagger288 entity)
         {
             m_buffer = buffer;
             m_entity = entity;
