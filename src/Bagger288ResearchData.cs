@@ -9,8 +9,8 @@ namespace Bagger288Mod
     {
         public void RegisterData(ProtoRegistrator registrator)
         {
-            ResearchNodeProto researchNodeProto = registrator.PrototypesDb.GetOrThrow<ResearchNodeProto>(Ids.Research.VehicleAssembly3);
-            int researchMonths = (researchNodeProto.ResearchDuration.Months * 1.5f.ToFix32()).ToIntRounded();
+            ResearchNodeProto parentNode = registrator.PrototypesDb.GetOrThrow<ResearchNodeProto>(Ids.Research.VehicleAssembly3);
+            int researchMonths = (parentNode.ResearchDuration.Months * 1.5f.ToFix32()).ToIntRounded();
             ResearchNodeProto unlockNode = registrator.ResearchNodeProtoBuilder.Start(
                 Tr.ResearchName.AsFormatted,
                 Bagger288Ids.Research.UnlockBagger288,
@@ -18,8 +18,8 @@ namespace Bagger288Mod
                 .Description(Tr.ResearchDesc)
                 .AddLayoutEntityToUnlock(Bagger288Ids.Machines.Bagger288, false)
                 .BuildAndAdd();
-            unlockNode.GridPosition = researchNodeProto.GridPosition + new Vector2i(4, 0);
-            unlockNode.AddParent(researchNodeProto);
+            unlockNode.GridPosition = parentNode.GridPosition + new Vector2i(4, 0);
+            unlockNode.AddParent(parentNode);
         }
     }
 }
